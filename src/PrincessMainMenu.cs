@@ -363,7 +363,7 @@ public class PrincessMainMenu : MonoBehaviour {
             PlayerPrefs.Save();
 
             //  更新总金币数量
-            storeTotalCoinText.text = string.Empty + PlayerPrefs.GetInt(Constants.Key_coinCount, 0);
+            coinText.text = string.Empty + PlayerPrefs.GetInt(Constants.Key_coinCount, 0);
 
             runnerEnabled();
             return true;
