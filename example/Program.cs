@@ -4,6 +4,7 @@ using UnityEngine.SceneManagement;
 /// <summary>
 /// The start: does the host's part for one scene, from typed input.
 ///   menu ARG...   the main menu; each ARG is a player's action (see MenuScene.act)
+///   run SECONDS   the Run scene: the runner runs a track for that long
 /// </summary>
 public static class Program {
 
@@ -20,7 +21,17 @@ public static class Program {
             }
             return 0;
         }
-        Console.Error.WriteLine("usage: menu [swipe-left|swipe-right|wait|reset|BUTTON]...");
+        int seconds;
+        if (args.Length == 2 && args[0] == "run" && int.TryParse(args[1], out seconds))
+        {
+            RunScene run = new RunScene();
+            for (int i = 0; i < seconds / RunScene.frameTime; i++)
+            {
+                run.frame();
+            }
+            return 0;
+        }
+        Console.Error.WriteLine("usage: menu [swipe-left|swipe-right|wait|reset|BUTTON]... | run SECONDS");
         return 2;
     }
 }
