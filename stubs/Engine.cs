@@ -98,7 +98,7 @@ namespace UnityEngine
     {
         public static Camera main
         {
-            get { return GameObject.FindGameObjectWithTag("MainCamera").GetComponent<Camera>(); }
+            get { return GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>(); }
         }
     }
 
