@@ -64,7 +64,7 @@ public class RunScene {
         blocks.Add(block);
         laidCount++;
         laidLength += length;
-        laidEnd = laidEnd + Helper.directionToOffset(heading) * (length / 7.5f);
+        laidEnd = laidEnd + along(heading, length);
 
         bool magnetShown = controller.magnet.activeSelf;
         bool shieldShown = controller.invincible.activeSelf;
@@ -102,8 +102,7 @@ public class RunScene {
         runner.runnerMapLength += speed * frameTime;
         runner.runnerBlock = blocks.Find(b => b.startLength + b.length > runner.runnerMapLength);
         runner.transform.position = runner.runnerBlock.origin
-            + Helper.directionToOffset(runner.runnerBlock.direction) * ((runner.runnerMapLength - runner.runnerBlock.startLength) / 7.5f)
-            + Vector3.up * bodyHeight;
+            + along(runner.runnerBlock.direction, runner.runnerMapLength - runner.runnerBlock.startLength) + Vector3.up * bodyHeight;
 
         bool magnetShown = controller.magnet.activeSelf;
         bool shieldShown = controller.invincible.activeSelf;
@@ -141,6 +140,14 @@ public class RunScene {
             controller.destroy(blocks[0]);
             blocks.RemoveAt(0);
         }
+    }
+
+    /// <summary>
+    /// The world offset of going distance along the direction; Helper's offset is 7.5 long.
+    /// </summary>
+    private static Vector3 along(DIRECTION direction, float distance)
+    {
+        return Helper.directionToOffset(direction) * (distance / 7.5f);
     }
 
     private void tell(string text)
